@@ -32,8 +32,9 @@ namespace GraphViewer
 			}
 		}
 
-		public EditGraphSeries()
+		public EditGraphSeries(List<GraphDataSeries> series)
 		{
+			GraphSeries = series;
 			InitializeComponent();
 			// The XAML binds GraphSeries relative to the DataContext, so the window must be its
 			// own DataContext.

@@ -10,7 +10,6 @@ namespace GraphViewer
 		private string m_comment;
 		private string m_input;
 		private string m_title;
-		internal InputDialog InputDialogWnd;
 		public InputDialog()
 		{
 			InitializeComponent();

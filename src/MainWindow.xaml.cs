@@ -58,8 +58,7 @@ namespace GraphViewer
 
 		private void OnEditGraphSeries(object sender, ExecutedRoutedEventArgs e)
 		{
-			var editSeries = new EditGraphSeries();
-			editSeries.GraphSeries = m_graph.DataSeries;
+			var editSeries = new EditGraphSeries(m_graph.DataSeries);
 			editSeries.Owner = this;
 			editSeries.WindowStartupLocation = WindowStartupLocation.CenterOwner;
 			editSeries.ShowDialog();
