@@ -36,14 +36,7 @@ namespace Tests
   </DataSeries>
 </GraphFile>";
 
-		static string Write(byte[] data)
-		{
-			string path = Path.GetTempFileName();
-			File.WriteAllBytes(path, data);
-			return path;
-		}
-
-		static string Gzip(string text)
+		static byte[] Gzip(string text)
 		{
 			using (var stream = new MemoryStream())
 			{
@@ -51,14 +44,28 @@ namespace Tests
 				{
 					gzip.Write(Encoding.UTF8.GetBytes(text), 0, Encoding.UTF8.GetByteCount(text));
 				}
-				return Write(stream.ToArray());
+				return stream.ToArray();
+			}
+		}
+
+		static void LoadFrom(Graph graph, byte[] data)
+		{
+			string path = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllBytes(path, data);
+				graph.LoadFromFile(path);
+			}
+			finally
+			{
+				File.Delete(path);
 			}
 		}
 
 		static Graph Load()
 		{
 			var graph = new Graph { Size = new Size(600, 400) };
-			graph.LoadFromFile(Gzip(Bench));
+			LoadFrom(graph, Gzip(Bench));
 			return graph;
 		}
 
@@ -114,8 +121,8 @@ namespace Tests
 		public void AFileThatFailsToLoadThrowsAndKeepsTheGraph()
 		{
 			var graph = Load();
-			Assert.ThrowsAny<Exception>(() => graph.LoadFromFile(Write(Encoding.UTF8.GetBytes(Bench))));
-			Assert.ThrowsAny<Exception>(() => graph.LoadFromFile(Gzip("<Other/>")));
+			Assert.ThrowsAny<Exception>(() => LoadFrom(graph, Encoding.UTF8.GetBytes(Bench)));
+			Assert.ThrowsAny<Exception>(() => LoadFrom(graph, Gzip("<Other/>")));
 			Assert.Equal("Bench", graph.GraphTitle);
 			Assert.Equal(new[] { "Temperature", "Pressure" }, graph.DataSeries.Select(series => series.Name));
 		}
