@@ -174,13 +174,16 @@ namespace ControlLibrary
 		#endregion
 
 		#region Copy and print
+		/// <summary>
+		/// Puts the graph on the clipboard as an image at the control's size.
+		/// </summary>
 		public void CopyToClipboard()
 		{
-			CopyToClipboard(false);
+			Clipboard.SetImage(Picture(false));
 		}
 		public void CopyToClipboardPrinterFriendly()
 		{
-			CopyToClipboard(true);
+			Clipboard.SetImage(Picture(true));
 		}
 		public void Print()
 		{
@@ -189,14 +192,6 @@ namespace ControlLibrary
 		public void PrintPrinterFriendly()
 		{
 			Print(true);
-		}
-
-		/// <summary>
-		/// Puts the graph on the clipboard as an image at the control's size.
-		/// </summary>
-		private void CopyToClipboard(bool printerFriendly)
-		{
-			Clipboard.SetImage(Picture(printerFriendly));
 		}
 
 		/// <summary>
@@ -213,7 +208,10 @@ namespace ControlLibrary
 				{
 					Rectangle margins = e.MarginBounds;
 					float scale = Math.Min((float)margins.Width / ClientSize.Width, (float)margins.Height / ClientSize.Height);
-					e.Graphics.DrawImage(Picture(printerFriendly), margins.Left, margins.Top, ClientSize.Width * scale, ClientSize.Height * scale);
+					using (Bitmap picture = Picture(printerFriendly))
+					{
+						e.Graphics.DrawImage(picture, margins.Left, margins.Top, ClientSize.Width * scale, ClientSize.Height * scale);
+					}
 				};
 				document.Print();
 			}
