@@ -27,7 +27,8 @@ namespace ControlLibrary
 		/// </summary>
 		const int ScaleWidth = 60;
 		/// <summary>
-		/// The index that DrawLabel takes for the time axis; value axes go by their own index.
+		/// The index that DrawScale, DrawAcross and DrawLabel take for the time axis; value axes go by
+		/// their own index.
 		/// </summary>
 		const int TimeAxis = -1;
 
