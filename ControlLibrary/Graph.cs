@@ -329,8 +329,8 @@ namespace ControlLibrary
 			{
 				GraphAxis axis = Axes_Y[DataSeries[i].GraphIndex];
 				PointF[] points = DataSeries[i].DatePoints.Select(point => new PointF(
-					plot.Left + (float)((point.X - Axis_X.RangeMin) / (Axis_X.RangeMax - Axis_X.RangeMin) * plot.Width),
-					plot.Bottom - (float)((point.Y - axis.RangeMin) / (axis.RangeMax - axis.RangeMin) * plot.Height))).ToArray();
+					AcrossX(plot, (point.X - Axis_X.RangeMin) / (Axis_X.RangeMax - Axis_X.RangeMin)),
+					UpY(plot, (point.Y - axis.RangeMin) / (axis.RangeMax - axis.RangeMin)))).ToArray();
 				if (points.Length > 1)
 				{
 					using (var pen = new Pen(Palette[i % Palette.Length], 2))
@@ -361,18 +361,31 @@ namespace ControlLibrary
 		}
 
 		/// <summary>
+		/// The column at share of the plot's width from its left, and the row at share of its
+		/// height from its bottom.
+		/// </summary>
+		private static float AcrossX(Rectangle plot, double share)
+		{
+			return plot.Left + (float)(share * plot.Width);
+		}
+		private static float UpY(Rectangle plot, double share)
+		{
+			return plot.Bottom - (float)(share * plot.Height);
+		}
+
+		/// <summary>
 		/// A line across the plot at share of the time axis (upright), or of the value axes (level).
 		/// </summary>
 		private static void DrawAcross(Graphics g, Rectangle plot, Pen pen, int index, double share)
 		{
 			if (index == TimeAxis)
 			{
-				float x = plot.Left + (float)(share * plot.Width);
+				float x = AcrossX(plot, share);
 				g.DrawLine(pen, x, plot.Top, x, plot.Bottom);
 			}
 			else
 			{
-				float y = plot.Bottom - (float)(share * plot.Height);
+				float y = UpY(plot, share);
 				g.DrawLine(pen, plot.Left, y, plot.Right, y);
 			}
 		}
@@ -387,8 +400,8 @@ namespace ControlLibrary
 			string text = (axis.RangeMin + (axis.RangeMax - axis.RangeMin) * share).ToString("G5");
 			SizeF size = g.MeasureString(text, Font);
 			var at = index == TimeAxis
-				? new PointF(plot.Left + (float)(share * plot.Width) - size.Width / 2, plot.Bottom + 2)
-				: new PointF(plot.Left - index * ScaleWidth - 2 - size.Width, plot.Bottom - (float)(share * plot.Height) - size.Height / 2);
+				? new PointF(AcrossX(plot, share) - size.Width / 2, plot.Bottom + 2)
+				: new PointF(plot.Left - index * ScaleWidth - 2 - size.Width, UpY(plot, share) - size.Height / 2);
 			if (ground != null)
 			{
 				g.FillRectangle(ground, new RectangleF(at, size));
